@@ -14,6 +14,8 @@ public static class Program
   public static readonly string[] LogPieces =
     ["wood_wall_log_4x0.5", "wood_wall_log", "wood_log_26", "wood_log_45", "wood_pole_log", "wood_pole_log_4"];
 
+  private static readonly string[] SnapPoints = ["top 1", "top 2", "bottom 1", "bottom 2"];
+
   public static void Main()
   {
     // The mod loader creates the plugin on a GameObject and runs its Awake.
@@ -29,8 +31,7 @@ public static class Program
     foreach (string wall in LogPieces.Take(2))
     {
       Transform wallTransform = scene.GetPrefab(wall).transform;
-      Console.WriteLine($"{wall} snap points: " + string.Join(", ", new[] { "top 1", "top 2", "bottom 1", "bottom 2" }
-        .Select(end => Utils.FindChild(wallTransform, "$hud_snappoint_" + end))
+      Console.WriteLine($"{wall} snap points: " + string.Join(", ", SnapPoints.Select(end => Utils.FindChild(wallTransform, "$hud_snappoint_" + end))
         .Select(snap => snap == null ? "gone" : $"x = {snap.localPosition.x}")));
     }
     PieceTable hammer = objectDB.GetItemPrefab("Hammer").GetComponent<ItemDrop>().m_itemData.m_shared.m_buildPieces;
@@ -54,7 +55,7 @@ public static class Program
         GameObject piece = new GameObject(name);
         if (name.StartsWith("wood_wall_log"))
         {
-          foreach (string end in new[] { "top 1", "top 2", "bottom 1", "bottom 2" })
+          foreach (string end in SnapPoints)
           {
             new GameObject("$hud_snappoint_" + end).transform.parent = piece.transform;
           }

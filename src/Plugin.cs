@@ -17,8 +17,8 @@ public class Plugin : BaseUnityPlugin
 
   public enum Toggle
   {
-    On = 1,
-    Off = 0
+    On,
+    Off
   }
 
   public static ConfigEntry<Toggle> _enableCustomHammer = null!;
