@@ -43,12 +43,13 @@ namespace BepInEx.Configuration
     public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
     {
       string current = "";
-      foreach (string line in File.Exists(path) ? File.ReadAllLines(path) : [])
+      foreach (string raw in File.Exists(path) ? File.ReadAllLines(path) : [])
       {
-        string[] parts = line.Trim().Split('=', 2);
-        if (line.Trim().StartsWith('['))
+        string line = raw.Trim();
+        string[] parts = line.Split('=', 2);
+        if (line.StartsWith('['))
         {
-          current = line.Trim().Trim('[', ']');
+          current = line.Trim('[', ']');
         }
         else if (current == section && parts.Length == 2 && parts[0].Trim() == key)
         {
