@@ -147,9 +147,8 @@ public static class PrefabsSetup
     // embedded file with the same ending would stop loading.
     string resourceName = execAssembly.GetManifestResourceNames().Single(x => x.EndsWith(filename));
 
-    using Stream? stream = execAssembly.GetManifestResourceStream(resourceName);
-    // The stream is disposed as this method returns, so the bundle is loaded synchronously here
-    // while the stream is still open.
+    // The bundle reads its assets from the stream, so the stream stays open for the bundle's lifetime.
+    Stream? stream = execAssembly.GetManifestResourceStream(resourceName);
     return AssetBundle.LoadFromStream(stream);
   }
 }

@@ -90,16 +90,22 @@ public struct Vector3(float x, float y, float z)
 
 /// <summary>
 /// Reads a placeholder bundle: a text file with one asset a line, its name and then the names of the
-/// components it carries; lines starting with # are comments.
+/// components it carries; lines starting with # are comments. Like the engine's, it reads the stream
+/// when assets are loaded from it, so the stream must stay open for the bundle's lifetime.
 /// </summary>
 public class AssetBundle : Object
 {
-  private readonly Dictionary<string, GameObject> _assets = new();
+  private Stream _stream;
+  private Dictionary<string, GameObject> _assets;
 
-  public static AssetBundle LoadFromStream(Stream stream)
+  public static AssetBundle LoadFromStream(Stream stream) => new AssetBundle { _stream = stream };
+
+  public T LoadAsset<T>(string name) where T : Object => (_assets ??= ReadAssets()).TryGetValue(name, out GameObject asset) ? asset as T : null;
+
+  private Dictionary<string, GameObject> ReadAssets()
   {
-    AssetBundle bundle = new AssetBundle();
-    foreach (string line in new StreamReader(stream).ReadToEnd().Split('\n'))
+    Dictionary<string, GameObject> assets = new();
+    foreach (string line in new StreamReader(_stream).ReadToEnd().Split('\n'))
     {
       string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
       if (words.Length == 0 || words[0].StartsWith('#'))
@@ -111,12 +117,10 @@ public class AssetBundle : Object
       {
         asset.AddComponent(Type.GetType(component, throwOnError: true));
       }
-      bundle._assets[asset.name] = asset;
+      assets[asset.name] = asset;
     }
-    return bundle;
+    return assets;
   }
-
-  public T LoadAsset<T>(string name) where T : Object => _assets.TryGetValue(name, out GameObject asset) ? asset as T : null;
 }
 
 public class Renderer : Component
