@@ -37,7 +37,7 @@ public static class PrefabsSetup
   public static GameObject _wall = null!;
   public static GameObject _wall1 = null!;
   public static GameObject _stair = null!;
-  public static GameObject _windowHalf1 = null!;
+  public static GameObject _windowHalf = null!;
   public static GameObject _window1 = null!;
   public static GameObject _trapDoor = null!;
   public static GameObject _hammer = null!;
@@ -98,8 +98,8 @@ public static class PrefabsSetup
     Helper.ShaderSwap(_wall1);
     _stair = _corewoodBundle.LoadAsset<GameObject>("BCW_CoreWood_Stair");
     Helper.ShaderSwap(_stair);
-    _windowHalf1 = _corewoodBundle.LoadAsset<GameObject>("BCW_CoreWood_WindowHalf");
-    Helper.ShaderSwap(_windowHalf1);
+    _windowHalf = _corewoodBundle.LoadAsset<GameObject>("BCW_CoreWood_WindowHalf");
+    Helper.ShaderSwap(_windowHalf);
     _window1 = _corewoodBundle.LoadAsset<GameObject>("BCW_CoreWood_Window1");
     Helper.ShaderSwap(_window1);
     // The trapdoor gets its door component in code when the asset lacks one, and the check keeps

@@ -43,7 +43,7 @@ public static class RegisterPrefabs
     Helper.AddGameObject(_zNetScene, PrefabsSetup._wall, true);
     Helper.AddGameObject(_zNetScene, PrefabsSetup._wall1, true);
     Helper.AddGameObject(_zNetScene, PrefabsSetup._stair, true);
-    Helper.AddGameObject(_zNetScene, PrefabsSetup._windowHalf1, true);
+    Helper.AddGameObject(_zNetScene, PrefabsSetup._windowHalf, true);
     Helper.AddGameObject(_zNetScene, PrefabsSetup._window1, true);
     Helper.AddGameObject(_zNetScene, PrefabsSetup._trapDoor, true);
     TrapDoor piece = PrefabsSetup._trapDoor.GetComponent<TrapDoor>();
