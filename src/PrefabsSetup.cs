@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -148,7 +147,6 @@ public static class PrefabsSetup
     string resourceName = execAssembly.GetManifestResourceNames().Single(x => x.EndsWith(filename));
 
     // The bundle reads its assets from the stream, so the stream stays open for the bundle's lifetime.
-    Stream? stream = execAssembly.GetManifestResourceStream(resourceName);
-    return AssetBundle.LoadFromStream(stream);
+    return AssetBundle.LoadFromStream(execAssembly.GetManifestResourceStream(resourceName));
   }
 }
