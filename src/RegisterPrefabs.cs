@@ -46,13 +46,13 @@ public static class RegisterPrefabs
     Helper.AddGameObject(_zNetScene, PrefabsSetup._windowHalf, true);
     Helper.AddGameObject(_zNetScene, PrefabsSetup._window1, true);
     Helper.AddGameObject(_zNetScene, PrefabsSetup._trapDoor, true);
-    TrapDoor piece = PrefabsSetup._trapDoor.GetComponent<TrapDoor>();
+    TrapDoor trapDoor = PrefabsSetup._trapDoor.GetComponent<TrapDoor>();
     // Copies the piece's display name so the door shows the same name as the build piece.
-    piece.m_name = PrefabsSetup._trapDoor.GetComponent<Piece>().m_name;
-    piece.m_checkGuardStone = true;
+    trapDoor.m_name = PrefabsSetup._trapDoor.GetComponent<Piece>().m_name;
+    trapDoor.m_checkGuardStone = true;
     // Each effect list holds exactly one entry, and a variant of -1 means the sound is not tied to
     // a particular variant.
-    piece.m_openEffects.m_effectPrefabs = new[]
+    trapDoor.m_openEffects.m_effectPrefabs = new[]
     {
       new EffectList.EffectData
       {
@@ -61,7 +61,7 @@ public static class RegisterPrefabs
         m_variant = -1
       }
     };
-    piece.m_closeEffects.m_effectPrefabs = new[]
+    trapDoor.m_closeEffects.m_effectPrefabs = new[]
     {
       new EffectList.EffectData
       {
