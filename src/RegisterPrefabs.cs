@@ -144,11 +144,11 @@ public static class RegisterPrefabs
     // the object's origin height.
     topSnap1.localPosition = new Vector3(x: 2.0f, 0.0f, 0.0f);
     topSnap2.localPosition = new Vector3(x: -2.0f, 0.0f, 0.0f);
-    GameObject coreWoodWall = _zNetScene.GetPrefab("wood_wall_log");
-    Transform topSnap1Vertical = Utils.FindChild(coreWoodWall.transform, "$hud_snappoint_top 1");
-    Transform topSnap2Vertical = Utils.FindChild(coreWoodWall.transform, "$hud_snappoint_top 2");
-    Transform bottomSnap1Vertical = Utils.FindChild(coreWoodWall.transform, "$hud_snappoint_bottom 1");
-    Transform bottomSnap2Vertical = Utils.FindChild(coreWoodWall.transform, "$hud_snappoint_bottom 2");
+    GameObject logWall = _zNetScene.GetPrefab("wood_wall_log");
+    Transform topSnap1Vertical = Utils.FindChild(logWall.transform, "$hud_snappoint_top 1");
+    Transform topSnap2Vertical = Utils.FindChild(logWall.transform, "$hud_snappoint_top 2");
+    Transform bottomSnap1Vertical = Utils.FindChild(logWall.transform, "$hud_snappoint_bottom 1");
+    Transform bottomSnap2Vertical = Utils.FindChild(logWall.transform, "$hud_snappoint_bottom 2");
     UnityEngine.Object.Destroy(bottomSnap1Vertical.gameObject);
     UnityEngine.Object.Destroy(bottomSnap2Vertical.gameObject);
     // For the longer wall, the top snap points move to x = ±1, a 2-unit spacing at origin height.
