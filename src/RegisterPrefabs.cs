@@ -173,8 +173,6 @@ public static class RegisterPrefabs
     }
 
     List<GameObject> add = new List<GameObject>();
-    // The list is new and already empty, so this call has no effect.
-    add.Clear();
     GameObject wall4 = _zNetScene.GetPrefab("wood_wall_log_4x0.5");
     GameObject wall8 = _zNetScene.GetPrefab("wood_wall_log");
     GameObject log26 = _zNetScene.GetPrefab("wood_log_26");
