@@ -172,30 +172,30 @@ public static class RegisterPrefabs
       return;
     }
 
-    List<GameObject> add = new List<GameObject>();
+    List<GameObject> logPieces = new List<GameObject>();
     GameObject wall4 = _zNetScene.GetPrefab("wood_wall_log_4x0.5");
     GameObject wall8 = _zNetScene.GetPrefab("wood_wall_log");
     GameObject log26 = _zNetScene.GetPrefab("wood_log_26");
     GameObject log45 = _zNetScene.GetPrefab("wood_log_45");
-    GameObject haft = _zNetScene.GetPrefab("wood_pole_log");
-    GameObject haft4 = _zNetScene.GetPrefab("wood_pole_log_4");
-    add.Add(wall4);
-    add.Add(wall8);
-    add.Add(log26);
-    add.Add(log45);
-    add.Add(haft);
-    add.Add(haft4);
+    GameObject pole = _zNetScene.GetPrefab("wood_pole_log");
+    GameObject pole4 = _zNetScene.GetPrefab("wood_pole_log_4");
+    logPieces.Add(wall4);
+    logPieces.Add(wall8);
+    logPieces.Add(log26);
+    logPieces.Add(log45);
+    logPieces.Add(pole);
+    logPieces.Add(pole4);
     
     // This changes the shared item data of the Hammer prefab, so the removal affects every hammer.
-    PieceTable hammerPiece = _objectDB.GetItemPrefab("Hammer").GetComponent<ItemDrop>().m_itemData.m_shared.m_buildPieces;
+    PieceTable hammerPieceTable = _objectDB.GetItemPrefab("Hammer").GetComponent<ItemDrop>().m_itemData.m_shared.m_buildPieces;
 
-    foreach (GameObject prefab in add)
+    foreach (GameObject prefab in logPieces)
     {
       // A prefab that is not in the list is skipped for removal, but it is still added to the
       // custom tool.
-      if (hammerPiece.m_pieces.Contains(prefab))
+      if (hammerPieceTable.m_pieces.Contains(prefab))
       {
-        hammerPiece.m_pieces.Remove(prefab);
+        hammerPieceTable.m_pieces.Remove(prefab);
       }
       // The isVanilla flag marks these as existing game pieces rather than ones from this bundle.
       Helper.AddToCustomHammer(_objectDB, prefab, isVanilla: true);
